@@ -32,9 +32,7 @@ namespace CLRSample
             
                 connection.Open();
 
-                SqlCommand command2;
-                SqlDataReader reader;
-                reader = command.ExecuteReader();
+                SqlDataReader reader = command.ExecuteReader();
                 // Streams the rows straight to the caller, so this procedure never holds them in
                 // memory.
                 SqlContext.Pipe.Send(reader);
@@ -43,7 +41,7 @@ namespace CLRSample
                 reader.Close();
                 // @@ROWCOUNT must be read right after the select, before any other statement
                 // resets it. With a filter matching 3 books, it gives 3.
-                command2 = new SqlCommand("SELECT @@ROWCOUNT", connection);
+                SqlCommand command2 = new SqlCommand("SELECT @@ROWCOUNT", connection);
                 
                 
                 SqlDataReader reader2 = command2.ExecuteReader();
@@ -88,14 +86,12 @@ namespace CLRSample
 
                 connection.Open();
 
-                SqlCommand command2;
-                SqlDataReader reader;
-                reader = command.ExecuteReader();
+                SqlDataReader reader = command.ExecuteReader();
                 // The same order applies here: send, close, then count. The count becomes the
                 // return value instead of an output parameter.
                 SqlContext.Pipe.Send(reader);
                 reader.Close();
-                command2 = new SqlCommand("SELECT @@ROWCOUNT", connection);
+                SqlCommand command2 = new SqlCommand("SELECT @@ROWCOUNT", connection);
 
 
                 SqlDataReader reader2 = command2.ExecuteReader();
